@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace Autodesk.ExchangeStore
+{
+    /// <summary>
+    /// Main interface to this utility class.  Defines the target application by its parameters and then
+    /// provides a list of packages installed which match the parameters provided.
+    /// </summary>
+    public abstract class PackageContentsParser
+    {
+        /// <summary>
+        /// Filters all packages available on this system using the parameters provided
+        /// </summary>
+        /// <param name="runtimeFilter">The parameters used to filter the package base</param>
+        /// <returns>A list of all packages matching the filter</returns>
+        public abstract List<Package> FindPackagesMatching(RunTimeInfo runtimeFilter);
+
+        /// <summary>
+        /// For those packages which are installed using the MSI only approach, this method provides
+        /// the folder search path used by the application's launcher during start... per user.
+        /// </summary>
+        public static string GetDedicatedCurrUserFolder()
+        {
+            return getFolder(Environment.SpecialFolder.ApplicationData, @"Autodesk\ApplicationPlugins");
+        }
+
+        /// <summary>
+        /// For those packages which are installed using the MSI only approach, this method provides
+        /// the folder search path used by the application's launcher during start... machine wide.
+        /// </summary>
+        public static string GetDedicatedAllUserFolder()
+        {
+            return getFolder(Environment.SpecialFolder.CommonApplicationData, @"Autodesk\ApplicationPlugins");
+        }
+
+        /// <summary>
+        /// For those packages which can be installed in the same folder as the application's \Program Files
+        /// assets.  This method provides the appropriate folder search path used by the system during package
+        /// installation or the application's launcher during start... machine wide.
+        /// </summary>
+        public static string GetProgramFilesFolder()
+        {
+            return getFolder(Environment.SpecialFolder.ProgramFiles, @"Autodesk\ApplicationPlugins");
+        }
+
+        private static string getFolder(Environment.SpecialFolder root, string subFolder)
+        {
+            return Path.Combine(Environment.GetFolderPath(root), subFolder);
+        }
+    }
+
+    /// <summary>
+    /// Runtime requirements as defined in the package Manifest.
+    /// </summary>
+    public class RunTimeInfo
+    {
+        private string m_platform;
+        private string m_os;
+        private string m_seriesMin;
+        private string m_seriesMax;
+
+        public RunTimeInfo(string platform, string os, string seriesMin, string seriesMax)
+        {
+            m_platform = platform;
+            m_os = os;
+            m_seriesMin = seriesMin;
+            m_seriesMax = seriesMax;
+        }
+
+        public string Platform
+        {
+            get { return m_platform; }
+        }
+        public string OS
+        {
+            get { return m_os; }
+        }
+        public string SeriesMin
+        {
+            get { return m_seriesMin; }
+        }
+        public string SeriesMax
+        {
+            get { return m_seriesMax; }
+        }
+
+        internal bool containsOS(string os)
+        {
+            return (split(m_os).Contains(os));
+        }
+
+        internal bool containsPlatform(string platform)
+        {
+            return (split(m_platform).Contains(platform));
+        }
+
+        private List<string> split(string text)
+        {            
+            char[] delims = { '|' };
+            string[] strings = text.Split(delims, StringSplitOptions.RemoveEmptyEntries);
+            return new List<string>(strings);
+        }
+    }
+
+    /// <summary>
+    /// A file or a registry entry grouping with common runtime requirements
+    /// </summary>
+    public class Component
+    {
+        private RunTimeInfo m_info;
+        private List<ComponentEntry> m_entryList;
+
+        public Component(RunTimeInfo info, List<ComponentEntry> entryList)
+        {
+            m_info = info;
+            m_entryList = entryList;
+        }
+
+        public RunTimeInfo RuntimeRequirement
+        {
+            get { return m_info; }
+        }
+        public List<ComponentEntry> ComponentEntryList
+        {
+            get { return m_entryList; }
+        }
+    }
+
+    /// <summary>
+    /// Represents an installed software package.
+    /// </summary>
+    public class Package
+    {
+        public string ID;
+        public string InstallPath;
+        public string Name;
+        public string Description;
+        public string Author;
+        public string Version;
+        public string ProductCode;
+        public string UpgradeCode;
+        public string IconPath;
+        public string LocalHelpPath;
+        public string AppNamespace;
+        public List<Component> Components = new List<Component>();
+
+        public Package(string installPath)
+        {
+            InstallPath = installPath;
+        }
+
+        /// <summary>
+        /// Do we have any payload components?
+        /// </summary>
+        public bool Empty
+        {
+            get
+            {
+                return (Components.All(comp => comp.ComponentEntryList.Any() == false));
+            }
+        }
+
+        /// <summary>
+        /// Get all of the ComponentEntries in this Package.
+        /// </summary>
+        /// <returns>list of all ComponentEntries in component order</returns>
+        public List<ComponentEntry> ComponentEntries()
+        {
+            List<ComponentEntry> entries = new List<ComponentEntry>();
+
+            foreach (var comp in Components)
+            {
+                foreach (var entry in comp.ComponentEntryList)
+                {
+                    entries.Add(entry);
+                }
+            }
+
+            return entries;
+        }
+
+    }
+}
