@@ -130,6 +130,15 @@ namespace Autodesk.ExchangeStore
     }
 
     /// <summary>
+    /// One ComponentEntry of a manifest: the module a host loads, and its application name.
+    /// </summary>
+    public class ComponentEntry
+    {
+        public string AppName;
+        public string ModuleName;
+    }
+
+    /// <summary>
     /// Represents an installed software package.
     /// </summary>
     public class Package
