@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 
 namespace Autodesk.ExchangeStore
 {
@@ -49,6 +50,99 @@ namespace Autodesk.ExchangeStore
         private static string getFolder(Environment.SpecialFolder root, string subFolder)
         {
             return Path.Combine(Environment.GetFolderPath(root), subFolder);
+        }
+    }
+
+    /// <summary>
+    /// Finds the installed packages by reading the PackageContents.xml of each package folder.
+    /// </summary>
+    public class WiseParser : PackageContentsParser
+    {
+        public override List<Package> FindPackagesMatching(RunTimeInfo runtimeFilter)
+        {
+            List<Package> packages = new List<Package>();
+            string[] folders = { GetProgramFilesFolder(), GetDedicatedAllUserFolder(), GetDedicatedCurrUserFolder() };
+
+            foreach (string folder in folders)
+            {
+                if (!Directory.Exists(folder))
+                {
+                    continue;
+                }
+
+                foreach (string packageFolder in Directory.GetDirectories(folder))
+                {
+                    string manifest = Path.Combine(packageFolder, "PackageContents.xml");
+                    if (!File.Exists(manifest))
+                    {
+                        continue;
+                    }
+
+                    Package package = readPackage(packageFolder, XDocument.Load(manifest).Root, runtimeFilter);
+                    if (!package.Empty)
+                    {
+                        packages.Add(package);
+                    }
+                }
+            }
+
+            return packages;
+        }
+
+        private static Package readPackage(string packageFolder, XElement root, RunTimeInfo runtimeFilter)
+        {
+            Package package = new Package(packageFolder);
+            package.ID = Path.GetFileName(packageFolder);
+            package.Name = (string)root.Attribute("Name");
+            package.Description = (string)root.Attribute("Description");
+            package.Author = (string)root.Attribute("Author");
+            package.Version = (string)root.Attribute("AppVersion");
+            package.ProductCode = (string)root.Attribute("ProductCode");
+            package.UpgradeCode = (string)root.Attribute("UpgradeCode");
+            package.AppNamespace = (string)root.Attribute("AppNameSpace");
+            package.IconPath = fullPath(packageFolder, (string)root.Attribute("Icon"));
+            package.LocalHelpPath = fullPath(packageFolder, (string)root.Attribute("HelpFile"));
+
+            foreach (XElement components in root.Elements("Components"))
+            {
+                XElement requirements = components.Element("RuntimeRequirements");
+                RunTimeInfo info = new RunTimeInfo((string)requirements?.Attribute("Platform"),
+                    (string)requirements?.Attribute("OS"), (string)requirements?.Attribute("SeriesMin"),
+                    (string)requirements?.Attribute("SeriesMax"));
+                if (!fits(info, runtimeFilter))
+                {
+                    continue;
+                }
+
+                List<ComponentEntry> entries = new List<ComponentEntry>();
+                foreach (XElement element in components.Elements("ComponentEntry"))
+                {
+                    ComponentEntry entry = new ComponentEntry();
+                    entry.AppName = (string)element.Attribute("AppName");
+                    entry.ModuleName = fullPath(packageFolder, (string)element.Attribute("ModuleName"));
+                    entries.Add(entry);
+                }
+                package.Components.Add(new Component(info, entries));
+            }
+
+            return package;
+        }
+
+        private static bool fits(RunTimeInfo info, RunTimeInfo runtimeFilter)
+        {
+            return (info.OS == null || info.containsOS(runtimeFilter.OS))
+                && (info.Platform == null || info.containsPlatform(runtimeFilter.Platform))
+                && VersionInfo.CheckInRange(runtimeFilter.SeriesMin, info.SeriesMin, info.SeriesMax);
+        }
+
+        private static string fullPath(string packageFolder, string path)
+        {
+            if (String.IsNullOrEmpty(path))
+            {
+                return path;
+            }
+
+            return Path.GetFullPath(Path.Combine(packageFolder, path));
         }
     }
 
