@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using System.Xml.Linq;
 
 namespace Autodesk.ExchangeStore
@@ -78,7 +79,17 @@ namespace Autodesk.ExchangeStore
                         continue;
                     }
 
-                    Package package = readPackage(packageFolder, XDocument.Load(manifest).Root, runtimeFilter);
+                    XDocument document;
+                    try
+                    {
+                        document = XDocument.Load(manifest);
+                    }
+                    catch (Exception e) when (e is XmlException || e is IOException || e is UnauthorizedAccessException)
+                    {
+                        continue; // An unreadable manifest leaves out its package only.
+                    }
+
+                    Package package = readPackage(packageFolder, document.Root, runtimeFilter);
                     if (!package.Empty)
                     {
                         packages.Add(package);

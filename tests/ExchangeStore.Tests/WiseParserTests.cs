@@ -25,6 +25,7 @@ namespace Autodesk.ExchangeStore.Tests
                 writePackage(folder, "OtherPlatform", components("Platform=\"NAVSIM\"", "OtherPlatform"));
                 writePackage(folder, "OtherSeries", components("SeriesMin=\"Nw19\" SeriesMax=\"Nw20.9\"", "OtherSeries"));
                 Directory.CreateDirectory(Path.Combine(folder, "NoManifest"));
+                File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(folder, "Broken")).FullName, "PackageContents.xml"), "<ApplicationPackage");
 
                 List<Package> packages = new WiseParser().FindPackagesMatching(new RunTimeInfo("NAVMAN", "Win64", "Nw21.1", null));
 
