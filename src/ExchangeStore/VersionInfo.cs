@@ -85,8 +85,8 @@ namespace Autodesk.ExchangeStore
             }
 
             ulong versionNumber = 0;
-            ulong releaseNumber = (ulong)(seriesMax ? 0xFFFFL : 0L);
-            ulong microReleaseNumber = (ulong)(seriesMax ? 0xFFFFFFFFL : 0L);
+            ulong releaseNumber = seriesMax ? 0xFFFFUL : 0UL;
+            ulong microReleaseNumber = seriesMax ? 0xFFFFFFFFUL : 0UL;
 
             try
             {
